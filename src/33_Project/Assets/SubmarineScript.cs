@@ -62,8 +62,8 @@ public class SubmarineScript : NetworkBehaviour
     // Start is called before the first frame update
     void Start()
     {
-
-
+        // Only the host starts at the helm.
+        IsControllingSub = isServer;
     }
 
     private void SubControls()
