@@ -21,10 +21,7 @@ public class HologramTerrainScript : MonoBehaviour
     void Start()
     {
         TheHologramTerrain = Instantiate(TheMainTerrain, this.transform);
-        TerrainData HologramTerrainData = new TerrainData();
-
-
-        HologramTerrainData = Instantiate(TheMainTerrain.GetComponent<Terrain>().terrainData);
+        TerrainData HologramTerrainData = Instantiate(TheMainTerrain.GetComponent<Terrain>().terrainData);
 
         HologramTerrainData.size = new Vector3(3, 3, 3);
 

@@ -31,7 +31,7 @@ public class PlayerScript : NetworkBehaviour
     {
         CurrentSubmarine = GameObject.FindGameObjectWithTag("Submarine");
 
-        if ((isLocalPlayer == false))
+        if (isLocalPlayer == false)
         {
             if (CameraObject.CompareTag("MainCamera"))
             {

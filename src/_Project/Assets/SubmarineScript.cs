@@ -167,8 +167,7 @@ public class SubmarineScript : NetworkBehaviour
 
         AllThatsNotTheSubObject.transform.Translate(UpdatedPositionVelocity, Space.Self);
 
-        int i = 0;
-        for (i = 0; i < WaterParticlesObjects.Length; i++)
+        for (int i = 0; i < WaterParticlesObjects.Length; i++)
         {
             ParticleSystem.VelocityOverLifetimeModule TheVelocity = WaterParticlesObjects[i].GetComponent<ParticleSystem>().velocityOverLifetime;
             TheVelocity.x = Velocity.x;
@@ -183,7 +182,7 @@ public class SubmarineScript : NetworkBehaviour
         if (Depth < 0f) { Depth = 0f; }
 
         SubmarinePressureKpa = StartingAtmosphericPressureKpa + Depth * 9.999997f;
-        SubmarinePressureAtm = SubmarinePressureKpa / 101.325f;
+        SubmarinePressureAtm = SubmarinePressureKpa / StartingAtmosphericPressureKpa;
 
 
         if (Input.GetKeyDown(KeyCode.G))
