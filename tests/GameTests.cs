@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using static Program;
 
-public class JobTests
+public class GameTests
 {
     static PlayerScript[] Players => Object.FindObjectsOfType<PlayerScript>();
     static PlayerScript Local => Players.Single(p => p.isLocalPlayer);
